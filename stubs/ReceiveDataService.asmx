@@ -57,12 +57,14 @@ public class ReceiveDataService : WebService
     public DataSet GetUploadBreakpoint(string strSubSystemGuid, byte[] arrFileSHA1, byte[] arrFileMD5)
     {
         DataSet dsUploadBreakpoint = new DataSet();
+        string strFileSHA1 = Convert.ToBase64String(arrFileSHA1);
+        string strFileMD5 = Convert.ToBase64String(arrFileMD5);
         lock (dtUploadBreakpoint)
         {
             DataTable dt = dtUploadBreakpoint.Clone();
             foreach (DataRow dr in dtUploadBreakpoint.Rows)
             {
-                if ((string)dr["SHA1"] == Convert.ToBase64String(arrFileSHA1) && (string)dr["MD5"] == Convert.ToBase64String(arrFileMD5))
+                if ((string)dr["SHA1"] == strFileSHA1 && (string)dr["MD5"] == strFileMD5)
                 {
                     dt.ImportRow(dr);
                 }
