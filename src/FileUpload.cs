@@ -55,7 +55,7 @@ namespace MideVan.ActiveX.FileUpload
 
         #region "不允许的文件类型"
 
-        private readonly Regex regInvalidFileTypes = new Regex(@"(\.aspx)|(\.asp)|(\.php)|(\.jsp)|(\.asa)|(\.html)|(\.htm)|(\.hta)|(\.js)|(\.vbs)|(\.exe)|(\.com)|(\.bat)|(\.cmd)|(\.reg)", RegexOptions.IgnoreCase);
+        private readonly Regex regInvalidFileTypes = new Regex(@"((\.aspx)|(\.asp)|(\.php)|(\.jsp)|(\.asa)|(\.html)|(\.htm)|(\.hta)|(\.js)|(\.vbs)|(\.exe)|(\.com)|(\.bat)|(\.cmd)|(\.reg))\b", RegexOptions.IgnoreCase);
 
         #endregion
 
@@ -269,6 +269,14 @@ namespace MideVan.ActiveX.FileUpload
                 return strMessage;
             }
 
+            //只上传用户在对话框中选择的文件
+            if (strFileFullName != openFileDialog.FileName)
+            {
+                strMessage = "请通过浏览选择要上传的文件！";
+                MessageBox.Show(strMessage);
+                return strMessage;
+            }
+
             //文件不存在
             if (!File.Exists(strFileFullName))
             {
@@ -286,7 +294,7 @@ namespace MideVan.ActiveX.FileUpload
             }
 
             //文件类型不允许
-            if (regInvalidFileTypes.IsMatch(strFileFullName))
+            if (regInvalidFileTypes.IsMatch(Path.GetFileName(strFileFullName)))
             {
                 strMessage = "不能上传该类型的文件！";
                 MessageBox.Show(strMessage);
@@ -316,7 +324,7 @@ namespace MideVan.ActiveX.FileUpload
                 MessageBox.Show(strMessage);
                 return strMessage;
             }
-            if (intFileSizeLimit != 0 && longFileSize > intFileSizeLimit * 1024)
+            if (intFileSizeLimit != 0 && longFileSize > intFileSizeLimit * 1024L)
             {
                 strMessage = string.Format("文件超过限制的大小（{0}KB），不能上传！", intFileSizeLimit);
                 MessageBox.Show(strMessage);
@@ -556,10 +564,12 @@ namespace MideVan.ActiveX.FileUpload
             long longBeginPosition = longFilePosition + longAlreadyReceivedLength;
             long longEndPosition = longFilePosition + longFileLength - 1;
 
+            FileStream fileStream = null;
+
             try
             {
                 //文件数据
-                FileStream fileStream = new FileStream(strFilePath, FileMode.Open, FileAccess.Read);
+                fileStream = new FileStream(strFilePath, FileMode.Open, FileAccess.Read);
 
                 while (longBeginPosition <= longEndPosition && !bIsAbort)
                 {
@@ -573,7 +583,7 @@ namespace MideVan.ActiveX.FileUpload
                     }
                     else
                     {
-                        arrThreadBytes = new byte[Convert.ToInt32(longFileLength) % intBufferSize];
+                        arrThreadBytes = new byte[Convert.ToInt32(longFileLength % intBufferSize)];
                     }
 
                     //读取一个发送的数据包
@@ -603,12 +613,24 @@ namespace MideVan.ActiveX.FileUpload
                     }
                 }
 
+                //中止时尚未发送完，返回中止信息
+                if (bIsAbort && longBeginPosition <= longEndPosition && string.IsNullOrEmpty(strErrors[intThreadSerial]))
+                {
+                    strErrors[intThreadSerial] = "上传已中止！";
+                }
+
                 //关闭文件
                 fileStream.Close();
                 fileStream.Dispose();
             }
             catch (Exception ex)
             {
+                //关闭文件，重新运行时再打开
+                if (fileStream != null)
+                {
+                    fileStream.Close();
+                }
+
                 if (intRunningCountArray[intThreadSerial] < 3) //出错后重新运行，但最多又推3次，这是为了应对内存溢出或网络不稳定
                 {
                     //线程运行次数加1

@@ -31,9 +31,11 @@ namespace MideVan.ActiveX.FileUpload.Tests
             program.Dispose();
         }
 
+        //文件放在单独的文件夹中：对话框会打开所在文件夹中的文件，临时文件夹中测试进程的管道会使它挂起
         private static string CreateFile(string strExtension, int intLength)
         {
-            string strFileFullName = Path.Combine(Path.GetTempPath(), Guid.NewGuid() + strExtension);
+            string strFileFullName = Path.Combine(Path.GetTempPath(), "FileUploadTests", Guid.NewGuid() + strExtension);
+            Directory.CreateDirectory(Path.GetDirectoryName(strFileFullName));
             byte[] arrContent = new byte[intLength];
             new Random().NextBytes(arrContent);
             File.WriteAllBytes(strFileFullName, arrContent);
@@ -55,7 +57,7 @@ namespace MideVan.ActiveX.FileUpload.Tests
         private string[] Upload(string strFileFullName, bool bIsAbort = false)
         {
             arrCompleted = null;
-            program.fileUpload.FileFullName = strFileFullName;
+            Choose(strFileFullName);
             Assert.Equal(string.Empty, program.fileUpload.UploadFile());
             if (bIsAbort)
             {
@@ -87,25 +89,38 @@ namespace MideVan.ActiveX.FileUpload.Tests
             timer.Start();
         }
 
+        //如同用户，在打开文件对话框中选择文件
+        private void Choose(string strFileFullName)
+        {
+            OnModal(modal =>
+            {
+                AllControls(modal).OfType<ComboBox>().Last(c => c.GetType() == typeof(ComboBox)).Text = strFileFullName;
+                AllControls(modal).OfType<Button>().First(b => b.Text.Contains("Open")).PerformClick();
+            });
+            program.fileUpload.BrowseFile();
+        }
+
         #endregion
 
         #region "上传"
 
+        //文件夹名和文件名中含有不允许的类型（.com、.js）也能上传；4GB 的大小限制不拒绝
         [Fact]
         public void UploadsFileOfSeveralPackets()
         {
-            string strFileFullName = CreateFile(".bin", 1200000);
+            string strFileFullName = CreateFile(".com/data.json", 1200000);
+            program.fileUpload.FileSizeLimit = 4194304;
 
             string[] arrResult = Upload(strFileFullName);
 
             Assert.Equal(Path.GetFileName(strFileFullName), arrResult[0]);
-            Assert.Matches("^[0-9a-f-]{36}\\.bin$", arrResult[1]);
+            Assert.Matches("^[0-9a-f-]{36}\\.json$", arrResult[1]);
             Assert.Equal(string.Empty, arrResult[2]);
             Assert.Matches(string.Format("^{0}\\|{1}\\|\\d{{4}}-\\d\\d-\\d\\d \\d\\d:\\d\\d:\\d\\d\\|{2}$", arrResult[0], arrResult[1], arrResult[3]), program.fileUpload.UploadedFiles);
             Assert.Equal(File.ReadAllBytes(strFileFullName), File.ReadAllBytes(Path.Combine(strUploadPath, arrResult[1])));
         }
 
-        //中止后仍然完成；再次上传保留标识和服务器文件名并续传；第三次立即完成
+        //中止后仍然完成并返回中止信息；再次上传保留标识和服务器文件名并续传；第三次立即完成
         [Fact]
         public void AbortedUploadResumes()
         {
@@ -114,6 +129,7 @@ namespace MideVan.ActiveX.FileUpload.Tests
             string[] arrAborted = Upload(strFileFullName, true);
             string strSaved = Path.Combine(strUploadPath, arrAborted[1]);
             Assert.True(new FileInfo(strSaved).Length < 3000000);
+            Assert.Equal("上传已中止！", arrAborted[2]);
 
             string[] arrResumed = Upload(strFileFullName);
             Assert.Equal(arrAborted[1], arrResumed[1]);
@@ -139,9 +155,14 @@ namespace MideVan.ActiveX.FileUpload.Tests
 
         private void AssertRefused(string strFileFullName, string strExpected)
         {
+            Choose(strFileFullName);
+            AssertRefused(strExpected);
+        }
+
+        private void AssertRefused(string strExpected)
+        {
             string strShown = null;
             OnModal(modal => { strShown = modal.Text + AllControls(modal).Aggregate("", (s, c) => s + c.Text); modal.Close(); });
-            program.fileUpload.FileFullName = strFileFullName;
 
             Assert.Equal(strExpected, program.fileUpload.UploadFile());
             Assert.Equal(string.Empty, program.fileUpload.UploadedFiles);
@@ -151,8 +172,13 @@ namespace MideVan.ActiveX.FileUpload.Tests
         [Fact]
         public void ChecksRefuseBeforeSending()
         {
-            string strMissing = Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".bin");
-            AssertRefused(strMissing, "源文件不存在！" + strMissing);
+            program.fileUpload.FileFullName = CreateFile(".bin", 10);
+            AssertRefused("请通过浏览选择要上传的文件！");
+
+            string strMissing = CreateFile(".bin", 10);
+            Choose(strMissing);
+            File.Delete(strMissing);
+            AssertRefused("源文件不存在！" + strMissing);
             AssertRefused(CreateFile(new string('a', 200) + ".bin", 10), "源文件名长度不能超过 200 个字符！");
             AssertRefused(CreateFile(".exe", 10), "不能上传该类型的文件！");
             AssertRefused(CreateFile(".bin", 0), "文件大小为 0 字节，不能上传！");
@@ -172,13 +198,8 @@ namespace MideVan.ActiveX.FileUpload.Tests
         public void BrowseSetsFileFullName()
         {
             string strFileFullName = CreateFile(".bin", 10);
-            OnModal(modal =>
-            {
-                AllControls(modal).OfType<ComboBox>().Last(c => c.GetType() == typeof(ComboBox)).Text = strFileFullName;
-                AllControls(modal).OfType<Button>().First(b => b.Text.Contains("Open")).PerformClick();
-            });
 
-            program.fileUpload.BrowseFile();
+            Choose(strFileFullName);
 
             Assert.Equal(strFileFullName, program.fileUpload.FileFullName);
         }
