@@ -414,9 +414,9 @@ namespace MideVan.ActiveX.FileUpload
 
             #region "发送文件数据"
 
-            //线程运行状态
+            //线程完成状态
 
-            bool[] bIsRunningArray = new bool[intThreadCount];
+            bool[] bIsCompletedArray = new bool[intThreadCount];
 
             //线程返回错误信息
 
@@ -434,7 +434,7 @@ namespace MideVan.ActiveX.FileUpload
 
             for (int i = 0; i < intThreadCount; i++)
             {
-                bIsRunningArray[i] = false;
+                bIsCompletedArray[i] = false;
 
                 strErrors[i] = string.Empty;
 
@@ -461,7 +461,7 @@ namespace MideVan.ActiveX.FileUpload
                                     strFileFullName,                   //客户端文件绝对路径
                                     longPacketSize * i,                //文件数据起始位置
                                     i == intThreadCount - 1 ? longPacketSize + longFileSize % intThreadCount : longPacketSize, //发送的文件字节数量
-                                    bIsRunningArray,                   //线程运行状态
+                                    bIsCompletedArray,                 //线程完成状态
                                     strErrors,                         //线程返回错误信息
                                     arrFileSHA1,                       //文件的 SHA1 哈希值
                                     arrFileMD5,                        //文件的 MD5 哈希值
@@ -546,7 +546,7 @@ namespace MideVan.ActiveX.FileUpload
             string strFilePath = arrParameters[3].ToString();
             long longFilePosition = Convert.ToInt64(arrParameters[4]);
             long longFileLength = Convert.ToInt64(arrParameters[5]);
-            bool[] bIsRunningArray = arrParameters[6] as bool[];
+            bool[] bIsCompletedArray = arrParameters[6] as bool[];
             string[] strErrors = arrParameters[7] as string[];
             byte[] arrFileSHA1 = arrParameters[8] as byte[];
             byte[] arrFileMD5 = arrParameters[9] as byte[];
@@ -660,11 +660,11 @@ namespace MideVan.ActiveX.FileUpload
 
             //本次线程完成发送操作
 
-            bIsRunningArray[intThreadSerial] = true;
+            bIsCompletedArray[intThreadSerial] = true;
 
             //检查所有线程是否都完成了发送操作
 
-            bool bIsAllSuccess = true;
+            bool bIsAllCompleted = true;
 
             //获得上传错误信息
 
@@ -672,9 +672,9 @@ namespace MideVan.ActiveX.FileUpload
 
             for (int i = 0; i < intThreadCount; i++)
             {
-                if (!bIsRunningArray[i])
+                if (!bIsCompletedArray[i])
                 {
-                    bIsAllSuccess = false;
+                    bIsAllCompleted = false;
                     break;
                 }
                 else
@@ -688,9 +688,9 @@ namespace MideVan.ActiveX.FileUpload
 
             //检查是否全部发送
 
-            if (bIsAllSuccess)
+            if (bIsAllCompleted)
             {
-                //所有发送线程都已经成功完成
+                //所有发送线程都已经完成
 
                 bIsComplete = true;
                 strMessage = strSendFileErrors;
