@@ -1,5 +1,3 @@
-using System.Windows.Forms;
-
 namespace MideVan.ActiveX.FileUpload
 {
     partial class FileUpload
@@ -31,7 +29,7 @@ namespace MideVan.ActiveX.FileUpload
         private void InitializeComponent()
         {
             this.openFileDialog = new System.Windows.Forms.OpenFileDialog();
-            this.pbPercent = new ProgressBar();
+            this.pbPercent = new System.Windows.Forms.ProgressBar();
             this.SuspendLayout();
 
             //

@@ -631,7 +631,7 @@ namespace MideVan.ActiveX.FileUpload
                     fileStream.Close();
                 }
 
-                if (intRunningCountArray[intThreadSerial] < 3) //出错后重新运行，但最多又推3次，这是为了应对内存溢出或网络不稳定
+                if (intRunningCountArray[intThreadSerial] < 3) //出错后重新运行，但最多再试3次，这是为了应对内存溢出或网络不稳定
                 {
                     //线程运行次数加1
                     intRunningCountArray[intThreadSerial] = intRunningCountArray[intThreadSerial] + 1;
